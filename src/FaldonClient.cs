@@ -1,0 +1,64 @@
+using System;
+using System.Diagnostics;
+using System.Text;
+
+namespace MapFeex {
+    public class FaldonClient {
+        public Process Process { set; get; }
+
+        private MemoryEditor Editor { set; get; }
+
+        /// <summary>
+        /// The handle is opened here and released only by the finalizer, so it stays open until
+        /// garbage collection.
+        /// </summary>
+        public FaldonClient(Process p) {
+            Process = p;
+            Editor = new MemoryEditor();
+            Editor.Process = Process;
+            Editor.OpenProcess();
+        }
+
+        ~FaldonClient() {
+            Editor.CloseHandle();
+        }
+
+        public void EnableFastPatching() {
+            WriteMemory(0x73a6bc, 1);
+        }
+
+        public int X { get { return ReadMemory(0x516484); } }
+        public int Y { get { return ReadMemory(0x516488); } }
+        public int Map { get { return ReadMemory(0x73a614); } }
+
+        /// <summary>
+        /// Any exception is swallowed, so a failed write goes unnoticed.
+        /// </summary>
+        public void WriteMemory(int mem, int value) {
+            try {
+                int bytesWritten;
+                Editor.WriteProcessMemory((IntPtr)mem, BitConverter.GetBytes(value), out bytesWritten);
+            } catch {
+            }
+        }
+
+        /// <summary>
+        /// Reads four bytes as an Int32; any exception yields 0, which looks the same as a stored
+        /// zero.
+        /// </summary>
+        public int ReadMemory(int mem) {
+            try {
+                int bytesRead;
+                byte[] memory = Editor.ReadProcessMemory((IntPtr)mem, 4, out bytesRead);
+
+                return BitConverter.ToInt32(memory, 0);
+            } catch {
+                return 0;
+            }
+        }
+
+        public override string ToString() {
+            return Process.MainModule.FileName;
+        }
+    }
+}

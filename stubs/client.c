@@ -27,12 +27,9 @@ int main(int argc, char **argv) {
     *(int32_t *)0x516488 = atoi(argv[2]);
     *(int32_t *)0x73a614 = atoi(argv[3]);
 
+    /* The page starts zeroed, so the flag differs from -1 and is printed at once. */
     volatile int32_t *fastPatching = (volatile int32_t *)0x73a6bc;
-    int32_t shown = *fastPatching;
-    printf("fast patching flag %d\n", shown);
-    fflush(stdout);
-    for(;;) {
-        usleep(10000);
+    for(int32_t shown = -1;; usleep(10000)) {
         if(*fastPatching != shown) {
             shown = *fastPatching;
             printf("fast patching flag %d\n", shown);

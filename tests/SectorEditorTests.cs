@@ -25,13 +25,10 @@ public class SectorEditorTests {
         Assert.Equal(before, File.ReadAllLines(file));
         editor.CommitChanges();
 
-        string[] after = File.ReadAllLines(file);
-        for(int i = 0; i < before.Length; i++) {
-            int sector = i - 4;
-            bool marked = sector == 0 || sector == 1 || sector == 32 || sector == 33;
-            if(sector == 33) Assert.Equal("0    ", after[i]);
-            else Assert.Equal(marked ? "8    " : before[i], after[i]);
-        }
+        // Map 3's sector n stands on line 4 + n.
+        before[4 + 0] = before[4 + 1] = before[4 + 32] = "8    ";
+        before[4 + 33] = "0    ";
+        Assert.Equal(before, File.ReadAllLines(file));
     }
 
     [Fact]

@@ -43,18 +43,13 @@ namespace MapFeex {
         }
 
         /// <summary>
-        /// Reads four bytes as an Int32; any exception yields 0, which looks the same as a stored
-        /// zero.
+        /// Reads four bytes as an Int32; a failed read throws rather than yield a 0.
         /// </summary>
         public int ReadMemory(int mem) {
-            try {
-                int bytesRead;
-                byte[] memory = Editor.ReadProcessMemory((IntPtr)mem, 4, out bytesRead);
+            int bytesRead;
+            byte[] memory = Editor.ReadProcessMemory((IntPtr)mem, 4, out bytesRead);
 
-                return BitConverter.ToInt32(memory, 0);
-            } catch {
-                return 0;
-            }
+            return BitConverter.ToInt32(memory, 0);
         }
 
         public override string ToString() {

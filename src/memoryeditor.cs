@@ -68,12 +68,12 @@ namespace MapFeex {
 
         // read data out of the memory of an external process
         public byte[] ReadProcessMemory(IntPtr MemoryAddress, UInt32 bytesToRead, out int bytesRead) {
-            // The API result is ignored; if the read fails the buffer stays zero-filled and only
-            // bytesRead shows how much arrived.
+            // A failed read throws, so a zero-filled buffer is never taken for the process' memory.
             byte[] buffer = new byte[bytesToRead];
             IntPtr ptrBytesRead;
 
-            ProcessMemoryReaderApi.ReadProcessMemory(ProcessHandle, MemoryAddress, buffer, bytesToRead, out ptrBytesRead);
+            if(ProcessMemoryReaderApi.ReadProcessMemory(ProcessHandle, MemoryAddress, buffer, bytesToRead, out ptrBytesRead) == 0)
+                throw new InvalidOperationException("ReadProcessMemory failed at 0x" + MemoryAddress.ToString("x"));
 
             bytesRead = ptrBytesRead.ToInt32();
 

@@ -3,14 +3,13 @@ using System.Diagnostics;
 using System.Text;
 
 namespace MapFeex {
-    public class FaldonClient {
+    public class FaldonClient : IDisposable {
         public Process Process { set; get; }
 
         private MemoryEditor Editor { set; get; }
 
         /// <summary>
-        /// The handle is opened here and released only by the finalizer, so it stays open until
-        /// garbage collection.
+        /// The handle is opened here and released by Dispose, or else by the finalizer.
         /// </summary>
         public FaldonClient(Process p) {
             Process = p;
@@ -21,6 +20,11 @@ namespace MapFeex {
 
         ~FaldonClient() {
             Editor.CloseHandle();
+        }
+
+        public void Dispose() {
+            Editor.CloseHandle();
+            GC.SuppressFinalize(this);
         }
 
         public void EnableFastPatching() {

@@ -22,6 +22,7 @@ namespace MapFeex {
                 editor.CommitChanges();
 
                 client.EnableFastPatching();
+                client.Dispose();
             }
         }
     }

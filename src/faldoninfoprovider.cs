@@ -42,9 +42,8 @@ namespace MapFeex {
                 }
 
                 //check if directories exist
-                int cnt = installdirectories.Count;
                 // Runs backwards so RemoveAt does not shift entries not yet checked.
-                for(int i = cnt - 1; i >= 0; i--) {
+                for(int i = installdirectories.Count - 1; i >= 0; i--) {
                     if(Directory.Exists(installdirectories[i]) == false) {
                         installdirectories.RemoveAt(i);
                     }
